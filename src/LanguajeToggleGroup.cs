@@ -10,7 +10,7 @@ public class LanguajeToggleGroup : MonoBehaviour {
 			toggle.onValueChanged.AddListener(delegate (bool isSelected) {
                 // Disabling the selected toggle stops it from being switched off by a second
                 // click.
-                toggle.enabled = isSelected;
+                toggle.enabled = !isSelected;
                 Debug.Log("TOGGLE LAUNCH: " + toggle + " in " + isSelected);
 			});
 		}

@@ -34,6 +34,7 @@ public class StatsSingleton : MonoBehaviour {
 			return;
 		} else {
 			if (instance == null){
+				startApp ();
 				SendUserStatsStart ();
 			}
 			instance = this;

@@ -227,6 +227,23 @@ public class YouWinDialogController : MonoBehaviour
 	}
 
 	public void sharePuntuation() {
+		if (StatsSingleton.Instance) {
+			StatsSingleton.Instance.SendShareTouch ();
+		}
+
+		// ShareButtonScript turns the share button off while this day of the month is stored.
+		PlayerPrefs.SetInt ("lastShareDate", System.DateTime.Now.Day);
+
+		// Opens the phone's share sheet with an ACTION_SEND text intent from Unity's activity.
+		AndroidJavaObject intent = new AndroidJavaObject ("android.content.Intent");
+		intent.Call<AndroidJavaObject> ("setAction", "android.intent.action.SEND");
+		intent.Call<AndroidJavaObject> ("setType", "text/plain");
+		intent.Call<AndroidJavaObject> ("putExtra", "android.intent.extra.TEXT",
+			"I scored " + puntuation + " brains in level " + GamePlayController.worldName + "-" + GamePlayController.level + "!");
+
+		AndroidJavaClass unityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject> ("currentActivity");
+		currentActivity.Call ("startActivity", intent);
 	}
 
 }
