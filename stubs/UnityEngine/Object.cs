@@ -66,7 +66,7 @@ namespace UnityEngine {
             Host.objects.Add(this);
         }
 
-        public bool activeInHierarchy { get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+        internal bool activeInHierarchy { get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
         internal bool inScene { get { return !destroyed && !transform.root.gameObject.asset; } }
 
         public void SetActive(bool value) {
@@ -178,7 +178,7 @@ namespace UnityEngine {
         }
 
         public Transform parent { get { return parentTransform; } set { SetParent(value); } }
-        public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
+        internal Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public void SetParent(Transform newParent, bool worldPositionStays = true) {
