@@ -137,8 +137,7 @@ namespace UnityEngine {
                 c.destroyed = true;
                 return;
             }
-            foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>())
-                if (mb.awoken && mb.isEnabled && go.activeInHierarchy && go.inScene) Send(mb, "OnDisable");
+            go.SetActive(false);
             foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
             if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
             foreach (Component c in go.components) c.destroyed = true;
