@@ -51,6 +51,7 @@ public class OnTouchDiscardScript : MonoBehaviour {
         }
 
         // to prevent touch pass trought the dialogs and selected any tower by mistake
+        canTouch = false;
         StartCoroutine(WaitUntilCanTouchFunc());
     }
 	

@@ -6,9 +6,8 @@ using System;
 public class ShareButtonScript : MonoBehaviour {
 
 	private void Update () {
-		// Compares only the day of the month, so a share on the same day number of another month
-		// also disables the button.
-		if (PlayerPrefs.GetInt("lastShareDate", 0) == System.DateTime.Now.Day) {
+		// Compares the whole date, so the button stays off only for the rest of the day of a share.
+		if (PlayerPrefs.GetString("lastShareDate", "") == System.DateTime.Now.ToString("yyyy-MM-dd")) {
 			GetComponent<Button>().interactable = false;
 			Destroy(GetComponent<EventTrigger>());
 		}

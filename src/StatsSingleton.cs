@@ -450,7 +450,7 @@ public class StatsSingleton : MonoBehaviour {
 		if (time > 120)
 			discreteTime = "<4h";
 		if (time > 240)
-			discreteTime = ">8h";
+			discreteTime = ">4h";
 
 		return discreteTime;
 	}
@@ -469,11 +469,11 @@ public class StatsSingleton : MonoBehaviour {
 		if (time > 45)
 			discreteTime = "<60s";
 		if (time > 60)
-			discreteTime = "<70s";
+			discreteTime = "<120s";
 		if (time > 120)
-			discreteTime = "<90s";
+			discreteTime = "<240s";
 		if (time > 240)
-			discreteTime = ">110s";
+			discreteTime = ">240s";
 
 		return discreteTime;
 

@@ -9,7 +9,8 @@ public class TestScript : MonoBehaviour {
 	/// </summary>
 	public void shareTextDemo(){
 		Debug.Log ("---------------------- USE MY PLUGIN ----------------");
-		AndroidJavaObject aj = new AndroidJavaObject("es.ixrotix.unitynotificationplugin.Notificator");
-		aj.Call ("setNotification2");
+		using (AndroidJavaObject aj = new AndroidJavaObject("es.ixrotix.unitynotificationplugin.Notificator")) {
+			aj.Call ("setNotification2");
+		}
 	}
 }

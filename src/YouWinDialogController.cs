@@ -231,8 +231,8 @@ public class YouWinDialogController : MonoBehaviour
 			StatsSingleton.Instance.SendShareTouch ();
 		}
 
-		// ShareButtonScript turns the share button off while this day of the month is stored.
-		PlayerPrefs.SetInt ("lastShareDate", System.DateTime.Now.Day);
+		// ShareButtonScript turns the share button off while today's date is stored.
+		PlayerPrefs.SetString ("lastShareDate", System.DateTime.Now.ToString ("yyyy-MM-dd"));
 
 		// Opens the phone's share sheet with an ACTION_SEND text intent from Unity's activity.
 		AndroidJavaObject intent = new AndroidJavaObject ("android.content.Intent");

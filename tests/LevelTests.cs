@@ -345,5 +345,10 @@ public class LevelTests : EngineTest {
         run(0.1f);
         Assert.False(next.gameObject.activeSelf);
         Assert.Equal(1, Time.timeScale);
+        // Shown again, it waits its half second once more before a touch closes it.
+        next.gameObject.SetActive(true);
+        Host.Press(0, 10);
+        run(0.1f);
+        Assert.True(next.gameObject.activeSelf);
     }
 }

@@ -80,7 +80,7 @@ public class ServiceTests : EngineTest {
         Assert.Equal("<1d", stats.discretizeTimeSinceFirstAppStart(1440));
         Assert.Equal("<5d", stats.discretizeTimeSinceFirstAppStart(1441));
         Assert.Equal("<2h", stats.discretizeTimeMinutesPlayed(120));
-        Assert.Equal(">8h", stats.discretizeTimeMinutesPlayed(241));
+        Assert.Equal(">4h", stats.discretizeTimeMinutesPlayed(241));
         Assert.Equal("<5s", stats.discretizeTimeRemaining(5));
         Assert.Equal("<15s", stats.discretizeTimeRemaining(6));
     }

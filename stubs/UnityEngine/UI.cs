@@ -76,7 +76,7 @@ namespace UnityEngine.Advertisements {
 
 namespace UnityEngine {
     // The Android bridge: no Java runs here, each call is recorded as "class.method(arguments)".
-    public class AndroidJavaObject {
+    public class AndroidJavaObject : System.IDisposable {
         public static readonly List<string> calls = new List<string>();
         protected string className;
 
@@ -98,6 +98,8 @@ namespace UnityEngine {
         }
 
         public T GetStatic<T>(string fieldName) { return (T)(object)new AndroidJavaClass(className + "." + fieldName); }
+
+        public void Dispose() { }
 
         public override string ToString() { return className; }
     }
