@@ -4,14 +4,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using DG.Tweening.Plugins.Options;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace DG.Tweening.Plugins.Options {
+    // The scripts only open this namespace.
     public struct StringOptions {
-        public bool richTextEnabled;
-        public ScrambleMode scrambleMode;
     }
 }
 
@@ -143,12 +141,11 @@ namespace DG.Tweening {
 
         // Reveals the end text from the left; the rest is filled with random characters of the mode.
         public static Tweener DOText(this Text target, string endValue, float duration, bool richTextEnabled = true, ScrambleMode scrambleMode = ScrambleMode.None) {
-            StringOptions options = new StringOptions { richTextEnabled = richTextEnabled, scrambleMode = scrambleMode };
-            string chars = options.scrambleMode == ScrambleMode.All ? "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789" : "0123456789";
+            string chars = scrambleMode == ScrambleMode.All ? "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789" : "0123456789";
             return DOTween.To(duration, () => { }, p => {
                 int shown = p >= 1 ? endValue.Length : (int)(endValue.Length * p);
                 StringBuilder text = new StringBuilder(endValue.Substring(0, shown));
-                if (options.scrambleMode != ScrambleMode.None)
+                if (scrambleMode != ScrambleMode.None)
                     while (text.Length < endValue.Length) text.Append(chars[UnityEngine.Random.Range(0, chars.Length)]);
                 target.text = text.ToString();
             });
