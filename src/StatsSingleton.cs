@@ -114,8 +114,7 @@ public class StatsSingleton : MonoBehaviour {
 		Debug.Log ("START STATS");
 
 		long minutesInstalled = getMinutesSinceFirstAppStart ();
-		// This value is in minutes, despite the name.
-		long minutesPlayedInSecs = getAndUpdateMinutesPlayed ();
+		long minutesPlayed = getAndUpdateMinutesPlayed ();
 		string SO = "Android";
 
 		string strKeyAnalyticsEvent = "PlaySessionStart";
@@ -124,8 +123,8 @@ public class StatsSingleton : MonoBehaviour {
 		progressionData.Add ("Version", Application.version);
 		progressionData.Add ("TotalInstalledAppTime", minutesInstalled);
 		progressionData.Add ("DiscreteTotalInstalledAppTime", discretizeTimeSinceFirstAppStart(minutesInstalled));
-		progressionData.Add ("TotalTimePlayed", minutesPlayedInSecs);
-		progressionData.Add ("DiscreteTotalTimePlayed", discretizeTimeMinutesPlayed(minutesPlayedInSecs));
+		progressionData.Add ("TotalTimePlayed", minutesPlayed);
+		progressionData.Add ("DiscreteTotalTimePlayed", discretizeTimeMinutesPlayed(minutesPlayed));
 		progressionData.Add ("SO", SO);
 	
 		Analytics.CustomEvent (strKeyAnalyticsEvent, progressionData);
@@ -165,7 +164,7 @@ public class StatsSingleton : MonoBehaviour {
 		return;
 
 		long minutesInstalled = getMinutesSinceFirstAppStart ();
-		long minutesPlayedInSecs = getAndUpdateMinutesPlayed ();
+		long minutesPlayed = getAndUpdateMinutesPlayed ();
 		string SO = "Android";
 
 		// World 2, level 5 gives "Screen_2-5_start". The finish event uses the same name without
@@ -181,8 +180,8 @@ public class StatsSingleton : MonoBehaviour {
 				{ "TotalInstalledAppTime", minutesInstalled },
 				{ "DiscreteTotalInstalledAppTime", discretizeTimeSinceFirstAppStart(minutesInstalled)},
 
-				{ "TotalTimePlayed", minutesPlayedInSecs },
-				{ "DiscreteTotalTimePlayed", discretizeTimeMinutesPlayed(minutesPlayedInSecs)},
+				{ "TotalTimePlayed", minutesPlayed },
+				{ "DiscreteTotalTimePlayed", discretizeTimeMinutesPlayed(minutesPlayed)},
 
 				{ "SO", SO }
 
@@ -200,7 +199,7 @@ public class StatsSingleton : MonoBehaviour {
 		int retries = PlayerPrefs.GetInt (GamePlayController.LEVEL_RETRY_PREFIX +  worldName + "-" + level, 0 );
 		int nWins = PlayerPrefs.GetInt (GamePlayController.LEVEL_WINS_PREFIX +  worldName + "-" + level, 0 );
 		int firstWinRetry = PlayerPrefs.GetInt (GamePlayController.LEVEL_FIRSTWIN_PREFIX +  worldName + "-" + level, 0 );
-		long minutesPlayedInSecs = getAndUpdateMinutesPlayed ();
+		long minutesPlayed = getAndUpdateMinutesPlayed ();
 		string SO = "Android";
 		string LevelName = "Screen_" + worldName + "-" + level;
 
@@ -221,8 +220,8 @@ public class StatsSingleton : MonoBehaviour {
 
 				{ "MovementsUsed", movements},
 
-				{ "TotalTimePlayed", minutesPlayedInSecs },
-				{ "DiscreteTotalTimePlayed", discretizeTimeMinutesPlayed(minutesPlayedInSecs)},
+				{ "TotalTimePlayed", minutesPlayed },
+				{ "DiscreteTotalTimePlayed", discretizeTimeMinutesPlayed(minutesPlayed)},
 				{ "SO", SO }
 
 			}
@@ -233,7 +232,7 @@ public class StatsSingleton : MonoBehaviour {
 		if (Debug.isDebugBuild)
 			return;
 
-		long minutesPlayedInSecs = getAndUpdateMinutesPlayed ();
+		long minutesPlayed = getAndUpdateMinutesPlayed ();
 		string SO = "Android";
 
 
@@ -242,8 +241,8 @@ public class StatsSingleton : MonoBehaviour {
 				{ "Version", Application.version },
 
 				{ "EnergyRefueled", minutesIntervalsSinceLastRefuel},
-				{ "TotalTimePlayed", minutesPlayedInSecs },
-				{ "DiscreteTotalTimePlayed", discretizeTimeMinutesPlayed(minutesPlayedInSecs)},
+				{ "TotalTimePlayed", minutesPlayed },
+				{ "DiscreteTotalTimePlayed", discretizeTimeMinutesPlayed(minutesPlayed)},
 				{ "SO", SO }
 
 			}
@@ -257,7 +256,7 @@ public class StatsSingleton : MonoBehaviour {
 		return;
 
 		long minutesInstalled = getMinutesSinceFirstAppStart ();
-		long minutesPlayedInSecs = getAndUpdateMinutesPlayed ();
+		long minutesPlayed = getAndUpdateMinutesPlayed ();
 		string SO = "Android";
 
 		string strKeyAnalyticsEvent = "RateShowed";
@@ -270,8 +269,8 @@ public class StatsSingleton : MonoBehaviour {
 				{ "TotalInstalledAppTime", minutesInstalled },
 				{ "DiscreteTotalInstalledAppTime", discretizeTimeSinceFirstAppStart(minutesInstalled)},
 
-				{ "TotalTimePlayed", minutesPlayedInSecs },
-				{ "DiscreteTotalTimePlayed", discretizeTimeMinutesPlayed(minutesPlayedInSecs)},
+				{ "TotalTimePlayed", minutesPlayed },
+				{ "DiscreteTotalTimePlayed", discretizeTimeMinutesPlayed(minutesPlayed)},
 				{ "SO", SO }
 
 			}
@@ -284,7 +283,7 @@ public class StatsSingleton : MonoBehaviour {
 		return;
 
 		long minutesInstalled = getMinutesSinceFirstAppStart ();
-		long minutesPlayedInSecs = getAndUpdateMinutesPlayed ();
+		long minutesPlayed = getAndUpdateMinutesPlayed ();
 		string SO = "Android";
 
 		string strKeyAnalyticsEvent = "RateTouched";
@@ -298,8 +297,8 @@ public class StatsSingleton : MonoBehaviour {
 				{ "TotalInstalledAppTime", minutesInstalled },
 				{ "DiscreteTotalInstalledAppTime", discretizeTimeSinceFirstAppStart(minutesInstalled)},
 
-				{ "TotalTimePlayed", minutesPlayedInSecs },
-				{ "DiscreteTotalTimePlayed", discretizeTimeMinutesPlayed(minutesPlayedInSecs)},
+				{ "TotalTimePlayed", minutesPlayed },
+				{ "DiscreteTotalTimePlayed", discretizeTimeMinutesPlayed(minutesPlayed)},
 				{ "SO", SO }
 
 			}
@@ -312,7 +311,7 @@ public class StatsSingleton : MonoBehaviour {
 		return;
 
 		long minutesInstalled = getMinutesSinceFirstAppStart ();
-		long minutesPlayedInSecs = getAndUpdateMinutesPlayed ();
+		long minutesPlayed = getAndUpdateMinutesPlayed ();
 		string SO = "Android";
 
 		string strKeyAnalyticsEvent = "ShareShowed";
@@ -325,8 +324,8 @@ public class StatsSingleton : MonoBehaviour {
 				{ "TotalInstalledAppTime", minutesInstalled },
 				{ "DiscreteTotalInstalledAppTime", discretizeTimeSinceFirstAppStart(minutesInstalled)},
 
-				{ "TotalTimePlayed", minutesPlayedInSecs },
-				{ "DiscreteTotalTimePlayed", discretizeTimeMinutesPlayed(minutesPlayedInSecs)},
+				{ "TotalTimePlayed", minutesPlayed },
+				{ "DiscreteTotalTimePlayed", discretizeTimeMinutesPlayed(minutesPlayed)},
 				{ "SO", SO }
 
 			}
@@ -339,7 +338,7 @@ public class StatsSingleton : MonoBehaviour {
 		return;
 
 		long minutesInstalled = getMinutesSinceFirstAppStart ();
-		long minutesPlayedInSecs = getAndUpdateMinutesPlayed ();
+		long minutesPlayed = getAndUpdateMinutesPlayed ();
 		string SO = "Android";
 
 		string strKeyAnalyticsEvent = "ShareTouched";
@@ -352,8 +351,8 @@ public class StatsSingleton : MonoBehaviour {
 				{ "TotalInstalledAppTime", minutesInstalled },
 				{ "DiscreteTotalInstalledAppTime", discretizeTimeSinceFirstAppStart(minutesInstalled)},
 
-				{ "TotalTimePlayed", minutesPlayedInSecs },
-				{ "DiscreteTotalTimePlayed", discretizeTimeMinutesPlayed(minutesPlayedInSecs)},
+				{ "TotalTimePlayed", minutesPlayed },
+				{ "DiscreteTotalTimePlayed", discretizeTimeMinutesPlayed(minutesPlayed)},
 				{ "SO", SO }
 
 			}
