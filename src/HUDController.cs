@@ -67,13 +67,13 @@ public class HUDController : MonoBehaviour {
 
             if (lifes < HUDController.maxLifes && lifesTimerPanel) {
                 lifesTimerPanel.SetActive(true);
-                long TimeLeftTicks = DateTime.Now.Ticks;
+                long NowTicks = DateTime.Now.Ticks;
 
-                long TimeDiffTicks = (TimeLeftTicks - lastLifeWasted) / StatsSingleton.secondsInTicks;
+                long TimeDiffSeconds = (NowTicks - lastLifeWasted) / StatsSingleton.secondsInTicks;
                 // With the 1200 second interval and 75 seconds elapsed: 20 - 1 - 1 = 18 minutes,
                 // 60 - 15 = 45 seconds, showing 18:45.
-                int TimeMinutes = (int)(secondsIntervalToNewLife / 60 - TimeDiffTicks / 60) - 1;
-                int TimeSeconds = (int)(60 - TimeDiffTicks % 60);
+                int TimeMinutes = (int)(secondsIntervalToNewLife / 60 - TimeDiffSeconds / 60) - 1;
+                int TimeSeconds = (int)(60 - TimeDiffSeconds % 60);
                 // A whole elapsed minute gives 60 seconds; rolling it into the minutes shows 19:00
                 // rather than 18:60.
                 if (TimeSeconds == 60) {
@@ -107,16 +107,16 @@ public class HUDController : MonoBehaviour {
 
     public void checkLife() {
         // get how many life by time wasted
-        long TimeLeftTicks = DateTime.Now.Ticks;
-        long TimeDiffTicks = (TimeLeftTicks - lastLifeWasted) / StatsSingleton.secondsInTicks;
+        long NowTicks = DateTime.Now.Ticks;
+        long TimeDiffSeconds = (NowTicks - lastLifeWasted) / StatsSingleton.secondsInTicks;
 
         // Integer division keeps partial intervals: 2500 seconds gives 2 lives and the leftover
         // 100 seconds is dropped when the anchor moves to now.
-        int totalLifesGained = (int)(TimeDiffTicks / secondsIntervalToNewLife);
+        int totalLifesGained = (int)(TimeDiffSeconds / secondsIntervalToNewLife);
         if (totalLifesGained > 0) {
             // The anchor moves only when at least one life is gained, so the elapsed time keeps
             // accumulating until then.
-            lastLifeWasted = TimeLeftTicks;
+            lastLifeWasted = NowTicks;
             // Reads the stored count rather than the field so lives spent elsewhere since the last
             // read are respected; the result never exceeds maxLifes.
             lifes = Mathf.Clamp(
