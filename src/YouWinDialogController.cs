@@ -35,9 +35,9 @@ public class YouWinDialogController : MonoBehaviour
 	/// Each call adds money and score to the saved totals again, so it must run only once per level
 	/// end.
 	/// </summary>
-	public void setPuntuation(int pMoney, int pPuntutation, bool pIsWin) {
+	public void setPuntuation(int pMoney, int pPuntuation, bool pIsWin) {
 		money = pMoney;
-		puntuation = pPuntutation;
+		puntuation = pPuntuation;
 		isWin = pIsWin;
 
 		money = 100;
@@ -161,9 +161,9 @@ public class YouWinDialogController : MonoBehaviour
 	public void replayLevel() {
 		// A win passes 1 to haveLifes and spends a life here. A loss passes 0, because
 		// setPuntuation already removed one.
-		int levels = isWin ? 1 : 0;
+		int substractLifes = isWin ? 1 : 0;
 
-		if (HUDController.haveLifes(levels)) {
+		if (HUDController.haveLifes(substractLifes)) {
 			if (isWin) {
 				HUDController.removeLife ();
 			}
