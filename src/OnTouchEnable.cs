@@ -14,7 +14,7 @@ public class OnTouchEnable : MonoBehaviour {
 		// Lookup by name prevents a second copy; the copy is renamed to drop the "(Clone)" suffix
 		// so that check finds it next time.
 		if (itemToShow != null && atPosition != null && GameObject.Find(itemToShow.name) == null) {
-			GameObject instPanel = (GameObject)Instantiate (itemToShow, atPosition.position, atPosition.rotation, atPosition);
+			GameObject instPanel = Instantiate (itemToShow, atPosition.position, atPosition.rotation, atPosition);
 			instPanel.name = itemToShow.name;
 		}
 

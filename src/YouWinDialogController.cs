@@ -208,7 +208,7 @@ public class YouWinDialogController : MonoBehaviour
 				Debug.Log ("NOT ALLOWED TO GO NEXT LEVEL!");
 
 				GameObject canvas = GameObject.FindGameObjectWithTag ("RootCanvas");
-				var go = Instantiate (Resources.Load ("gui/PanelTalk", typeof(GameObject)) , canvas.transform.position , canvas.transform.rotation , canvas.transform );
+				Instantiate (Resources.Load ("gui/PanelTalk", typeof(GameObject)) , canvas.transform.position , canvas.transform.rotation , canvas.transform );
 				return;
 			} 
 		} else if (!HUDController.haveLifes (0)) {
